@@ -8,7 +8,7 @@ namespace Autodesk.AutoCAD.LayerManager
     /// The pending refresh of one layer manager control: requests are merged here and become due
     /// at idle time, once no command runs.
     /// </summary>
-    internal class CommandCatcher
+    public class CommandCatcher
     {
         #region Private Fields
         /// <summary>

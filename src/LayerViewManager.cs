@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Drawing;
+using System.Runtime.CompilerServices;
 using System.Text;
 using System.Windows.Forms;
 using Autodesk.AutoCAD.DatabaseServices;
@@ -40,9 +41,19 @@ namespace Autodesk.AutoCAD.LayerManager
             db_ = db;
             images_ = images;
             owner_ = owner;
-            layerMgrCtrlId_ = owner != null ? owner.LayerMgrCtrlId : -1;
+            layerMgrCtrlId_ = owner != null ? GetLayerMgrCtrlId(owner) : -1;
             currentFilter_ = LayerUtilities.UseCurrentLayerFilter ? db.LayerFilters.Current : db.LayerFilters.Root;
             RefreshView();
+        }
+
+        /// <summary>
+        /// Kept apart and never inlined, so that a manager without a control never loads the
+        /// control's class, which needs WPF.
+        /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private static int GetLayerMgrCtrlId(LayerManagerControl owner)
+        {
+            return owner.LayerMgrCtrlId;
         }
 
         public event EventHandler ShowLayerUsageChanged;

@@ -9,11 +9,14 @@ using System.Windows;
 namespace Autodesk.AutoCAD.LayerManager
 {
     /// <summary>
-    /// The layer manager's texts, from LocalResources.resx.
+    /// The layer manager's texts, from LocalResources.resx. They are read straight from the
+    /// manifest: a ResourceManager reads the assembly's attributes first, and ThemeInfo's can't
+    /// load where WPF is missing, as under Mono.
     /// </summary>
-    internal static class LocalResources
+    public static class LocalResources
     {
-        private static readonly ResourceManager resources_ = new ResourceManager(typeof(LocalResources));
+        private static readonly ResourceSet resources_ = new ResourceSet(
+            typeof(LocalResources).Assembly.GetManifestResourceStream("Autodesk.AutoCAD.LayerManager.LocalResources.resources"));
 
         public static string GetString(string name)
         {
@@ -24,7 +27,7 @@ namespace Autodesk.AutoCAD.LayerManager
     /// <summary>
     /// The layer manager's images: Resources/NAME.png as a Bitmap, or Resources/NAME.ico as an Icon.
     /// </summary>
-    internal static class GlobalResources
+    public static class GlobalResources
     {
         public static object GetObject(string name)
         {

@@ -4,7 +4,7 @@ namespace Autodesk.AutoCAD.LayerManager
     /// A state in which the host keeps the layer manager disabled for a while: no document, a
     /// publish, a plot, a 3D orbit or a render.
     /// </summary>
-    internal sealed class TemporaryAppState
+    public sealed class TemporaryAppState
     {
         #region States
         public static readonly TemporaryAppState kNormal = new TemporaryAppState();

@@ -243,7 +243,7 @@ namespace Autodesk.AutoCAD.DatabaseServices
         /// </summary>
         public static bool WcMatch(string name, string pattern)
         {
-            string regex = Regex.Escape(pattern).Replace(@"\*", ".*").Replace(@"\?", ".").Replace("#", "[0-9]")
+            string regex = Regex.Escape(pattern).Replace(@"\*", ".*").Replace(@"\?", ".").Replace(@"\#", "[0-9]")
                                                 .Replace("@", "[A-Za-z]").Replace(",", "|");
             return Regex.IsMatch(name, "^(?:" + regex + ")$", RegexOptions.IgnoreCase);
         }
