@@ -935,7 +935,6 @@ namespace Autodesk.AutoCAD.LayerManager
             filterControlHost_.Anchor = AnchorStyles.Left | AnchorStyles.Bottom;
             filterControlHost_.BringToFront();
 
-            tbTree_.Visible = false;
             tbList_.Visible = false;
             panelFilter_.Visible = false;
             splitter_.Visible = false;
