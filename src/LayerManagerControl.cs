@@ -856,7 +856,7 @@ namespace Autodesk.AutoCAD.LayerManager
         /// </summary>
         private void gridLayers__DataError(object sender, DataGridViewDataErrorEventArgs e)
         {
-            ShowMessage(e.Exception.Message);
+            ShowMessage(e.Exception.GetBaseException().Message);
             e.Cancel = false;
         }
 

@@ -342,15 +342,22 @@ namespace Autodesk.AutoCAD.DatabaseServices
         /// </summary>
         public void Erase(DBObject obj)
         {
-            layers_.Remove(obj as LayerTableRecord);
-            entities_.Remove(obj as Entity);
+            Remove(obj);
             if (ObjectErased != null)
                 ObjectErased(this, new ObjectErasedEventArgs(obj, true));
-            obj.Database = null;
         }
 
         /// <summary>
-        /// Puts back an erased layer or entity.
+        /// Takes back the append of a layer or an entity, as an undo does.
+        /// </summary>
+        public void Unappend(DBObject obj)
+        {
+            Remove(obj);
+            Raise(ObjectUnappended, obj);
+        }
+
+        /// <summary>
+        /// Puts back an erased or unappended layer or entity.
         /// </summary>
         public void Reappend(DBObject obj)
         {
@@ -421,6 +428,12 @@ namespace Autodesk.AutoCAD.DatabaseServices
         private Xrecord ToXrecord(LayerFilter filter)
         {
             return new Xrecord { Data = new ResultBuffer(filter.ToTypedValues()), Database = this };
+        }
+
+        private void Remove(DBObject obj)
+        {
+            layers_.Remove(obj as LayerTableRecord);
+            entities_.Remove(obj as Entity);
         }
 
         private void Append(DBObject obj)
