@@ -185,16 +185,16 @@ namespace Autodesk.AutoCAD.LayerManager
       }
     }
 
-        /// <summary>
-        /// How much of the grid's state a refresh brings back: nothing, the selection and scroll
-        /// position, or the stored settings. The order matters: a stronger restore wins a merge.
-        /// </summary>
-        public enum RestoreType
-        {
-            kNone,
-            kTransient,
-            kPersistent
-        }
+    /// <summary>
+    /// How much of the grid's state a refresh brings back: nothing, the selection and scroll
+    /// position, or the stored settings. The order matters: a stronger restore wins a merge.
+    /// </summary>
+    public enum RestoreType
+    {
+      kNone,
+      kTransient,
+      kPersistent
+    }
 
     /// <summary>
     /// Non-UI requested refresh method
@@ -505,15 +505,15 @@ namespace Autodesk.AutoCAD.LayerManager
       }
     }
 
-        /// <summary>
-        /// Puts the name cell of a row in edit.
-        /// </summary>
-        private void BeginEditLayerName(int ixRow)
-        {
-            gridLayers_.Focus();
-            gridLayers_.CurrentCell = gridLayers_.Rows[ixRow].Cells["Name"];
-            gridLayers_.BeginEdit(true);
-        }
+    /// <summary>
+    /// Puts the name cell of a row in edit.
+    /// </summary>
+    private void BeginEditLayerName(int ixRow)
+    {
+      gridLayers_.Focus();
+      gridLayers_.CurrentCell = gridLayers_.Rows[ixRow].Cells["Name"];
+      gridLayers_.BeginEdit(true);
+    }
 
     private void InitializeLayerManager(bool bCheckExcessFilters)
     {
@@ -548,41 +548,41 @@ namespace Autodesk.AutoCAD.LayerManager
       UpdateCTXMenu();
     }
 
-        /// <summary>
-        /// Shows a new manager's drawing, after its excessive filters are checked when asked.
-        /// </summary>
-        private void LoadConfiguration(bool bCheckExcessFilters)
-        {
-            if (bCheckExcessFilters)
-                CheckExcessiveFilters(false, Autodesk.AutoCAD.ApplicationServices.Application.DocumentManager.MdiActiveDocument);
-            activeInvertCheckbox_.Checked = mgr_.InvertFilter;
-            UpdateConfiguration();
-        }
+    /// <summary>
+    /// Shows a new manager's drawing, after its excessive filters are checked when asked.
+    /// </summary>
+    private void LoadConfiguration(bool bCheckExcessFilters)
+    {
+      if (bCheckExcessFilters)
+        CheckExcessiveFilters(false, Autodesk.AutoCAD.ApplicationServices.Application.DocumentManager.MdiActiveDocument);
+      activeInvertCheckbox_.Checked = mgr_.InvertFilter;
+      UpdateConfiguration();
+    }
 
-        /// <summary>
-        /// Rebuilds the view and shows it: the grid's rows, the filter tree and the status bars.
-        /// </summary>
-        private void UpdateConfiguration()
-        {
-            mgr_.RefreshView();
-            gridLayers_.DataSource = mgr_.CurrentView;
-            activeFiltersTree_.Fill(mgr_);
-            if (dropdownFilter_ != null)
-                dropdownFilter_.Tag = mgr_.CurrentFilter.Name;
-            statusBarPanelCurrent_.Text = string.Format(LocalResources.GetString("CurrentLayerText"), mgr_.CurrentLayer.Name);
-            statusBarPanelOverall_.Text = string.Format(overallStatusTextFormat_, mgr_.CurrentFilter.Name,
-                                                        mgr_.CurrentView.Count, mgr_.CurrentDatabase.Layers.Count);
-        }
+    /// <summary>
+    /// Rebuilds the view and shows it: the grid's rows, the filter tree and the status bars.
+    /// </summary>
+    private void UpdateConfiguration()
+    {
+      mgr_.RefreshView();
+      gridLayers_.DataSource = mgr_.CurrentView;
+      activeFiltersTree_.Fill(mgr_);
+      if (dropdownFilter_ != null)
+        dropdownFilter_.Tag = mgr_.CurrentFilter.Name;
+      statusBarPanelCurrent_.Text = string.Format(LocalResources.GetString("CurrentLayerText"), mgr_.CurrentLayer.Name);
+      statusBarPanelOverall_.Text = string.Format(overallStatusTextFormat_, mgr_.CurrentFilter.Name,
+                                                  mgr_.CurrentView.Count, mgr_.CurrentDatabase.Layers.Count);
+    }
 
-        private void GenerateLayerUsageData()
-        {
-            Autodesk.AutoCAD.ApplicationServices.Application.DocumentManager.MdiActiveDocument.Database.GenerateUsageData();
-        }
+    private void GenerateLayerUsageData()
+    {
+      Autodesk.AutoCAD.ApplicationServices.Application.DocumentManager.MdiActiveDocument.Database.GenerateUsageData();
+    }
 
-        private int GetTilemodeSysVar()
-        {
-            return Convert.ToInt32(Autodesk.AutoCAD.ApplicationServices.Application.GetSystemVariable("TILEMODE"));
-        }
+    private int GetTilemodeSysVar()
+    {
+      return Convert.ToInt32(Autodesk.AutoCAD.ApplicationServices.Application.GetSystemVariable("TILEMODE"));
+    }
 
     private void LayoutSwitched(object sender, LayoutEventArgs e)
     {

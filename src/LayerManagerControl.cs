@@ -67,7 +67,7 @@ namespace Autodesk.AutoCAD.LayerManager
 
 		private TemporaryAppState eTempState_;
 		private int layerMgrCtrlId_;
-        private static int nextLayerMgrCtrlId_;
+		private static int nextLayerMgrCtrlId_;
 		private bool blockObjectReactor_;
 		private ILayerManagerControlHost parent_;
 		private LayerViewManager mgr_;
@@ -405,11 +405,11 @@ namespace Autodesk.AutoCAD.LayerManager
 			this.editQuickFilter_.DefaultText = "*";
 		}
 
-        private void editQuickFilter__TextChanged(object sender, EventArgs e)
-        {
-            // An empty box stands for its default text, the match-all pattern.
-            mgr_.QuickFilter = editQuickFilter_.TextLength > 0 ? editQuickFilter_.Text : editQuickFilter_.DefaultText;
-        }
+		private void editQuickFilter__TextChanged(object sender, EventArgs e)
+		{
+			// An empty box stands for its default text, the match-all pattern.
+			mgr_.QuickFilter = editQuickFilter_.TextLength > 0 ? editQuickFilter_.Text : editQuickFilter_.DefaultText;
+		}
 
 		#region DropdownFilter
 
@@ -437,54 +437,54 @@ namespace Autodesk.AutoCAD.LayerManager
 			bIsDropdownInitialized_ = true;
 		}
 
-        /// <summary>
-        /// Double-click makes the filter of the selected node current and closes the dropdown.
-        /// </summary>
-        private void FilterTree_DoubleClick(object sender, EventArgs e)
-        {
-            TreeNode node = activeFiltersTree_.SelectedNode;
-            if (node == null)
-                return;
-            mgr_.CurrentFilter = (LayerFilter)node.Tag;
-            if (dropdownFilter_ != null)
-                dropdownFilter_.IsExpanded = false;
-        }
+		/// <summary>
+		/// Double-click makes the filter of the selected node current and closes the dropdown.
+		/// </summary>
+		private void FilterTree_DoubleClick(object sender, EventArgs e)
+		{
+			TreeNode node = activeFiltersTree_.SelectedNode;
+			if (node == null)
+				return;
+			mgr_.CurrentFilter = (LayerFilter)node.Tag;
+			if (dropdownFilter_ != null)
+				dropdownFilter_.IsExpanded = false;
+		}
 
-        private void CheckBoxInvert_CheckedChanged(object sender, EventArgs e)
-        {
-            mgr_.InvertFilter = activeInvertCheckbox_.Checked;
-        }
+		private void CheckBoxInvert_CheckedChanged(object sender, EventArgs e)
+		{
+			mgr_.InvertFilter = activeInvertCheckbox_.Checked;
+		}
 
-        private void mgr_CurrentFilterChanged(object sender, EventArgs e)
-        {
-            UpdateLayerManager(RestoreType.kTransient, true);
-        }
+		private void mgr_CurrentFilterChanged(object sender, EventArgs e)
+		{
+			UpdateLayerManager(RestoreType.kTransient, true);
+		}
 
-        /// <summary>
-        /// Rename and delete apply to the selected filter, never to "All".
-        /// </summary>
-        private void UpdateCTXMenu()
-        {
-            TreeNode node = activeFiltersTree_.SelectedNode;
-            bool bEditable = (node != null) && (node.Parent != null);
-            ID_MENUITEM_TREECTX_RENAME.Enabled = bEditable;
-            ID_MENUITEM_TREECTX_DELETE.Enabled = bEditable;
-        }
+		/// <summary>
+		/// Rename and delete apply to the selected filter, never to "All".
+		/// </summary>
+		private void UpdateCTXMenu()
+		{
+			TreeNode node = activeFiltersTree_.SelectedNode;
+			bool bEditable = (node != null) && (node.Parent != null);
+			ID_MENUITEM_TREECTX_RENAME.Enabled = bEditable;
+			ID_MENUITEM_TREECTX_DELETE.Enabled = bEditable;
+		}
 
-        private void cmTreeView__Popup(object sender, EventArgs e)
-        {
-            UpdateCTXMenu();
-        }
+		private void cmTreeView__Popup(object sender, EventArgs e)
+		{
+			UpdateCTXMenu();
+		}
 
-        private void ID_MENUITEM_TREECTX_RENAME_Click(object sender, EventArgs e)
-        {
-            activeFiltersTree_.SelectedNode.BeginEdit();
-        }
+		private void ID_MENUITEM_TREECTX_RENAME_Click(object sender, EventArgs e)
+		{
+			activeFiltersTree_.SelectedNode.BeginEdit();
+		}
 
-        private void ID_MENUITEM_TREECTX_DELETE_Click(object sender, EventArgs e)
-        {
-            ShowMessage(mgr_.DeleteFilter((LayerFilter)activeFiltersTree_.SelectedNode.Tag));
-        }
+		private void ID_MENUITEM_TREECTX_DELETE_Click(object sender, EventArgs e)
+		{
+			ShowMessage(mgr_.DeleteFilter((LayerFilter)activeFiltersTree_.SelectedNode.Tag));
+		}
 		#endregion
 
 		#region ApplicationIdle
@@ -523,28 +523,28 @@ namespace Autodesk.AutoCAD.LayerManager
 		}
 
 
-        /// <summary>
-        /// Runs what the catcher has due: a full refresh, or else the rows of single layers.
-        /// </summary>
-        private void Application_Idle(object sender, EventArgs e)
-        {
-            if (null == catcher_)
-                return;
+		/// <summary>
+		/// Runs what the catcher has due: a full refresh, or else the rows of single layers.
+		/// </summary>
+		private void Application_Idle(object sender, EventArgs e)
+		{
+			if (null == catcher_)
+				return;
 
-            RestoreType eRestore;
-            bool bForce;
-            if (catcher_.IsUpdateDue(out eRestore, out bForce))
-            {
-                UpdateLayerManager(eRestore, bForce);
-                return;
-            }
+			RestoreType eRestore;
+			bool bForce;
+			if (catcher_.IsUpdateDue(out eRestore, out bForce))
+			{
+				UpdateLayerManager(eRestore, bForce);
+				return;
+			}
 
-            List<ObjectId> layers = catcher_.TakeDueLayers();
-            foreach (ObjectId layerId in layers)
-                UpdateLayerManager_SingleLayer(layerId);
-            if (layers.Count > 0)
-                gridLayers_.Invalidate();
-        }
+			List<ObjectId> layers = catcher_.TakeDueLayers();
+			foreach (ObjectId layerId in layers)
+				UpdateLayerManager_SingleLayer(layerId);
+			if (layers.Count > 0)
+				gridLayers_.Invalidate();
+		}
 		#endregion
 
 		#region  Help into Toolbar button
@@ -794,111 +794,111 @@ namespace Autodesk.AutoCAD.LayerManager
 		}
 		#endregion
 
-        #region Ribbon
+		#region Ribbon
 
-        /// <summary>
-        /// The ribbon's items: the search box hosts the quick filter, and the four buttons do what
-        /// their palette toolbar buttons do.
-        /// </summary>
-        public void CreateRibbonToolBar(out RibbonForm rbSearchBox, out RibbonToolBarButton rbNewLayer,
-                                        out RibbonToolBarButton rbNewLayerFrozenInAllVP, out RibbonToolBarButton rbDelLayer,
-                                        out RibbonToolBarButton rbCurLayer)
-        {
-            rbSearchBox = new RibbonForm();
-            rbSearchBox.Control = editQuickFilter_;
-            rbNewLayer = CreateRibbonButton(tbbtnNewLayer_);
-            rbNewLayerFrozenInAllVP = CreateRibbonButton(tbbtnNewLayerFrozenInAllVP_);
-            rbDelLayer = CreateRibbonButton(tbbtnDeleteLayer_);
-            rbCurLayer = CreateRibbonButton(tbbtnCurrentLayer_);
-        }
+		/// <summary>
+		/// The ribbon's items: the search box hosts the quick filter, and the four buttons do what
+		/// their palette toolbar buttons do.
+		/// </summary>
+		public void CreateRibbonToolBar(out RibbonForm rbSearchBox, out RibbonToolBarButton rbNewLayer,
+										out RibbonToolBarButton rbNewLayerFrozenInAllVP, out RibbonToolBarButton rbDelLayer,
+										out RibbonToolBarButton rbCurLayer)
+		{
+			rbSearchBox = new RibbonForm();
+			rbSearchBox.Control = editQuickFilter_;
+			rbNewLayer = CreateRibbonButton(tbbtnNewLayer_);
+			rbNewLayerFrozenInAllVP = CreateRibbonButton(tbbtnNewLayerFrozenInAllVP_);
+			rbDelLayer = CreateRibbonButton(tbbtnDeleteLayer_);
+			rbCurLayer = CreateRibbonButton(tbbtnCurrentLayer_);
+		}
 
-        private RibbonToolBarButton CreateRibbonButton(ToolBarButton tbbtn)
-        {
-            RibbonToolBarButton button = new RibbonToolBarButton();
-            button.Text = tbbtn.ToolTipText;
-            button.Image = imageList2_.Images[tbbtn.ImageIndex];
-            button.Click += delegate { RunToolBarButton(tbbtn); };
-            return button;
-        }
+		private RibbonToolBarButton CreateRibbonButton(ToolBarButton tbbtn)
+		{
+			RibbonToolBarButton button = new RibbonToolBarButton();
+			button.Text = tbbtn.ToolTipText;
+			button.Image = imageList2_.Images[tbbtn.ImageIndex];
+			button.Click += delegate { RunToolBarButton(tbbtn); };
+			return button;
+		}
 
-        private void tbList__ButtonClick(object sender, ToolBarButtonClickEventArgs e)
-        {
-            RunToolBarButton(e.Button);
-        }
+		private void tbList__ButtonClick(object sender, ToolBarButtonClickEventArgs e)
+		{
+			RunToolBarButton(e.Button);
+		}
 
-        /// <summary>
-        /// New layer (its name selected for editing), new layer frozen in all viewports, delete the
-        /// selected layers, or make the current row's layer current.
-        /// </summary>
-        private void RunToolBarButton(ToolBarButton tbbtn)
-        {
-            if (tbbtn == tbbtnNewLayer_ || tbbtn == tbbtnNewLayerFrozenInAllVP_)
-            {
-                SelectNewLayerName = mgr_.NewLayer(tbbtn == tbbtnNewLayerFrozenInAllVP_);
-                // Not forced: a forced refresh would select the current layer instead.
-                UpdateLayerManager(RestoreType.kTransient, false);
-            }
-            else if (tbbtn == tbbtnDeleteLayer_)
-            {
-                List<LayerRecordImmediate> records = new List<LayerRecordImmediate>();
-                foreach (DataGridViewRow row in gridLayers_.SelectedRows)
-                    records.Add((LayerRecordImmediate)gridLayers_.ListManager.List[row.Index]);
-                ShowMessage(mgr_.DeleteLayers(records));
-            }
-            else if (tbbtn == tbbtnCurrentLayer_ && gridLayers_.CurrentRowIndex >= 0)
-            {
-                mgr_.MakeCurrent((LayerRecordImmediate)gridLayers_.ListManager.List[gridLayers_.CurrentRowIndex]);
-            }
-        }
+		/// <summary>
+		/// New layer (its name selected for editing), new layer frozen in all viewports, delete the
+		/// selected layers, or make the current row's layer current.
+		/// </summary>
+		private void RunToolBarButton(ToolBarButton tbbtn)
+		{
+			if (tbbtn == tbbtnNewLayer_ || tbbtn == tbbtnNewLayerFrozenInAllVP_)
+			{
+				SelectNewLayerName = mgr_.NewLayer(tbbtn == tbbtnNewLayerFrozenInAllVP_);
+				// Not forced: a forced refresh would select the current layer instead.
+				UpdateLayerManager(RestoreType.kTransient, false);
+			}
+			else if (tbbtn == tbbtnDeleteLayer_)
+			{
+				List<LayerRecordImmediate> records = new List<LayerRecordImmediate>();
+				foreach (DataGridViewRow row in gridLayers_.SelectedRows)
+					records.Add((LayerRecordImmediate)gridLayers_.ListManager.List[row.Index]);
+				ShowMessage(mgr_.DeleteLayers(records));
+			}
+			else if (tbbtn == tbbtnCurrentLayer_ && gridLayers_.CurrentRowIndex >= 0)
+			{
+				mgr_.MakeCurrent((LayerRecordImmediate)gridLayers_.ListManager.List[gridLayers_.CurrentRowIndex]);
+			}
+		}
 
-        /// <summary>
-        /// A layer name that the host refused: the edit ends and the old name stays.
-        /// </summary>
-        private void gridLayers__DataError(object sender, DataGridViewDataErrorEventArgs e)
-        {
-            ShowMessage(e.Exception.GetBaseException().Message);
-            e.Cancel = false;
-        }
+		/// <summary>
+		/// A layer name that the host refused: the edit ends and the old name stays.
+		/// </summary>
+		private void gridLayers__DataError(object sender, DataGridViewDataErrorEventArgs e)
+		{
+			ShowMessage(e.Exception.GetBaseException().Message);
+			e.Cancel = false;
+		}
 
-        private void ShowMessage(string text)
-        {
-            if (text != null)
-                MessageBox.Show(this, text, LocalResources.GetString("Caption"), MessageBoxButtons.OK, MessageBoxIcon.Warning);
-        }
+		private void ShowMessage(string text)
+		{
+			if (text != null)
+				MessageBox.Show(this, text, LocalResources.GetString("Caption"), MessageBoxButtons.OK, MessageBoxIcon.Warning);
+		}
 
-        #endregion
+		#endregion
 
-        #region Persistence
+		#region Persistence
 
-        /// <summary>
-        /// The host's section named by ConfigSectionName, created when missing.
-        /// </summary>
-        public IConfigurationSection GetConfigSection(IConfigurationSection rootCS)
-        {
-            string name = parent_.ConfigSectionName;
-            return rootCS.ContainsSubsection(name) ? rootCS.OpenSubsection(name) : rootCS.CreateSubsection(name);
-        }
+		/// <summary>
+		/// The host's section named by ConfigSectionName, created when missing.
+		/// </summary>
+		public IConfigurationSection GetConfigSection(IConfigurationSection rootCS)
+		{
+			string name = parent_.ConfigSectionName;
+			return rootCS.ContainsSubsection(name) ? rootCS.OpenSubsection(name) : rootCS.CreateSubsection(name);
+		}
 
-        /// <summary>
-        /// Saves or loads the split position and the grid's column widths: those of model space
-        /// under GlobalColumnSets, of paper space under ViewportColumnSets.
-        /// </summary>
-        public void Persistence(bool bSave, IConfigurationSection cs)
-        {
-            if (bSave)
-            {
-                cs.WriteProperty("SplitPosition", SplitPosition);
-            }
-            else
-            {
-                isConfiguringFromRegistry_ = true;
-                SplitPosition = (int)cs.ReadProperty("SplitPosition", SplitPosition);
-            }
-            gridLayers_.Persistence(bSave, cs, bTileMode_ ? globalColumnSets_ : viewportColumnSets_);
-            isConfiguringFromRegistry_ = false;
-        }
+		/// <summary>
+		/// Saves or loads the split position and the grid's column widths: those of model space
+		/// under GlobalColumnSets, of paper space under ViewportColumnSets.
+		/// </summary>
+		public void Persistence(bool bSave, IConfigurationSection cs)
+		{
+			if (bSave)
+			{
+				cs.WriteProperty("SplitPosition", SplitPosition);
+			}
+			else
+			{
+				isConfiguringFromRegistry_ = true;
+				SplitPosition = (int)cs.ReadProperty("SplitPosition", SplitPosition);
+			}
+			gridLayers_.Persistence(bSave, cs, bTileMode_ ? globalColumnSets_ : viewportColumnSets_);
+			isConfiguringFromRegistry_ = false;
+		}
 
-        #endregion
+		#endregion
 
 		#region Flavors
 		/// <summary>
@@ -914,39 +914,39 @@ namespace Autodesk.AutoCAD.LayerManager
 			return ((bFlavor_ & flavor) == flavor); 
 		}
 
-        [Flags]
-        public enum Flavor
-        {
-            Modal = 1,
-            Modeless = 2,
-            Ribbon = 4
-        }
+		[Flags]
+		public enum Flavor
+		{
+			Modal = 1,
+			Modeless = 2,
+			Ribbon = 4
+		}
 
-        /// <summary>
-        /// The ribbon's items replace the palette's toolbars and filter panel; the filter tree and
-        /// invert box of the dropdown become the active ones.
-        /// </summary>
-        private void RibbonFlavorInit()
-        {
-            InitializeDropdownFilter();
-            activeFiltersTree_ = dropdownFilter_.FiltersTree;
-            activeInvertCheckbox_ = dropdownFilter_.InvertCheckBox;
-            filterControlHost_.Size = new Size((int)dropdownFilter_.PopupWidth, statusBarOverall_.Height);
-            filterControlHost_.Anchor = AnchorStyles.Left | AnchorStyles.Bottom;
-            filterControlHost_.BringToFront();
+		/// <summary>
+		/// The ribbon's items replace the palette's toolbars and filter panel; the filter tree and
+		/// invert box of the dropdown become the active ones.
+		/// </summary>
+		private void RibbonFlavorInit()
+		{
+			InitializeDropdownFilter();
+			activeFiltersTree_ = dropdownFilter_.FiltersTree;
+			activeInvertCheckbox_ = dropdownFilter_.InvertCheckBox;
+			filterControlHost_.Size = new Size((int)dropdownFilter_.PopupWidth, statusBarOverall_.Height);
+			filterControlHost_.Anchor = AnchorStyles.Left | AnchorStyles.Bottom;
+			filterControlHost_.BringToFront();
 
-            tbList_.Visible = false;
-            panelFilter_.Visible = false;
-            splitter_.Visible = false;
-        }
+			tbList_.Visible = false;
+			panelFilter_.Visible = false;
+			splitter_.Visible = false;
+		}
 
-        /// <summary>
-        /// The palette takes the colors of its theme once.
-        /// </summary>
-        private void ModelessFlavorInit()
-        {
-            SyncTheme();
-        }
+		/// <summary>
+		/// The palette takes the colors of its theme once.
+		/// </summary>
+		private void ModelessFlavorInit()
+		{
+			SyncTheme();
+		}
 		#endregion
 	}
 }
