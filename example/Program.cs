@@ -20,7 +20,7 @@ namespace Example
             Database db = new Database();
             foreach (string name in new[] { "Walls", "Doors", "Windows" })
                 db.AddLayer(new LayerTableRecord { Name = name });
-            db.AppendEntity(new Entity { Layer = "Walls" });
+            db.AppendEntity(new Entity { LayerId = db.Layers[1].ObjectId });  // on Walls
             Application.DocumentManager.Add(db);
 
             Form form = new Form { Text = "Layers", Width = 520, Height = 420 };

@@ -22,7 +22,7 @@ namespace Autodesk.AutoCAD.LayerManager
             SelectionMode = DataGridViewSelectionMode.FullRowSelect;
             Columns.Clear();
             AddColumn(new DataGridViewImageColumn(), "Status").ReadOnly = true;
-            AddColumn(new DataGridViewTextBoxColumn(), "Name").AutoSizeMode = DataGridViewAutoSizeColumnMode.Fill;
+            AddColumn(new DataGridViewTextBoxColumn(), "Name");
             AddColumn(new DataGridViewCheckBoxColumn(), "On");
             AddColumn(new DataGridViewCheckBoxColumn(), "Freeze");
             AddColumn(new DataGridViewCheckBoxColumn(), "Lock");

@@ -531,6 +531,9 @@ namespace Autodesk.AutoCAD.LayerManager
       Database db = Autodesk.AutoCAD.ApplicationServices.Application.DocumentManager.MdiActiveDocument.Database;
 
       mgr_ = new LayerViewManager(db, imageList1_, bModal_, this);
+      // A new manager follows the search box and the invert box, as the old one did.
+      editQuickFilter__TextChanged(null, null);
+      CheckBoxInvert_CheckedChanged(null, null);
       mgr_.ShowLayerUsageChanged += LayerViewManager_ShowLayerUsageChanged;
       mgr_.CurrentFilterChanged += mgr_CurrentFilterChanged;
 
@@ -555,7 +558,6 @@ namespace Autodesk.AutoCAD.LayerManager
     {
       if (bCheckExcessFilters)
         CheckExcessiveFilters(false, Autodesk.AutoCAD.ApplicationServices.Application.DocumentManager.MdiActiveDocument);
-      activeInvertCheckbox_.Checked = mgr_.InvertFilter;
       UpdateConfiguration();
     }
 

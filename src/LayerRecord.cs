@@ -55,13 +55,14 @@ namespace Autodesk.AutoCAD.LayerManager
         public override Image Status { get { return manager_.GetStatusImage(this); } }
 
         /// <summary>
-        /// Renames the layer; a name that the host refuses throws an ArgumentException that says
-        /// why, and the old name stays.
+        /// Renames the layer; a name that the host refuses, or none (DBNull.Value, as the grid
+        /// pushes an emptied cell), throws an ArgumentException that says why, and the old name
+        /// stays.
         /// </summary>
         public override object Name
         {
             get { return name_; }
-            set { manager_.ChangeLayer(this, delegate { layer_.Name = (string)value; }); }
+            set { manager_.ChangeLayer(this, delegate { layer_.Name = value as string; }); }
         }
 
         public override bool On

@@ -170,6 +170,7 @@ namespace Autodesk.AutoCAD.LayerManager
             if (filter == db_.LayerFilters.Root)
                 return LocalResources.GetString("CannotChangeAllFilter");
             List<LayerFilter> filters = GetFilters(db_);
+            filters.Add(db_.LayerFilters.Root);
             if (string.IsNullOrEmpty(name) || filters.Exists(f => f != filter && string.Equals(f.Name, name, StringComparison.CurrentCultureIgnoreCase)))
                 return string.Format(LocalResources.GetString("InvalidFilterName"), name);
             filter.Name = name;

@@ -139,6 +139,7 @@ namespace Autodesk.AutoCAD.LayerManager
                         rbSearchBox_.Control = null;
                     }
                 }
+                layerManagerControl_.QuitWillStart();
                 layerManagerControl_.Dispose();
                 // Control and the field are cleared so a second quit event or later access finds
                 // nothing to reuse.

@@ -1,5 +1,6 @@
 // Stand-in for the CAD host's application services: the application, its documents, system
-// variables and user configuration. Plain, with only the members that the layer manager calls.
+// variables and user configuration. Plain, with only the members that the layer manager calls,
+// and the methods that play the host's part by raising its events (RunCommand, Add, Close, Quit).
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -68,7 +69,7 @@ namespace Autodesk.AutoCAD.ApplicationServices
 
     public static class MainForm
     {
-        public static string HelpFile = "acad.chm";
+        public static string HelpFile = "help.chm";
     }
 
     public delegate void SystemVariableChangedEventHandler(object sender, SystemVariableChangedEventArgs e);

@@ -1,6 +1,7 @@
 // Stand-in for the CAD host's drawing database: layers, the current layer, viewports, entities,
 // layer filters and groups, layouts, and the object events that its own changes raise. Plain,
-// with only the members that the layer manager calls.
+// with only the members that the layer manager calls, and the methods that play the host's part
+// by raising its events (Unappend, Reappend, the CurrentLayout setter).
 using System;
 using System.Collections.Generic;
 using System.Text.RegularExpressions;
@@ -80,7 +81,10 @@ namespace Autodesk.AutoCAD.DatabaseServices
 
     public class Entity : DBObject
     {
-        public string Layer { get; set; }
+        /// <summary>
+        /// The entity's layer, by id, so that it keeps its layer through a rename.
+        /// </summary>
+        public ObjectId LayerId { get; set; }
     }
 
     public class Viewport : Entity
@@ -139,8 +143,8 @@ namespace Autodesk.AutoCAD.DatabaseServices
     #region Layer filters
 
     /// <summary>
-    /// A layer filter keeps the layers whose names match its wildcard; it is saved in the drawing
-    /// as an Xrecord.
+    /// A layer filter keeps the layers whose names match its wildcard; its changes are told to the
+    /// object events as an Xrecord of its data.
     /// </summary>
     public class LayerFilter
     {
@@ -329,8 +333,14 @@ namespace Autodesk.AutoCAD.DatabaseServices
             return layer.ObjectId;
         }
 
+        /// <summary>
+        /// A viewport is appended with the layers frozen in it that are frozen in new viewports.
+        /// </summary>
         public ObjectId AppendEntity(Entity entity)
         {
+            Viewport vp = entity as Viewport;
+            if (vp != null)
+                vp.FreezeLayersInViewport(layers_.FindAll(l => l.ViewportVisibilityDefault).ConvertAll(l => l.ObjectId));
             Append(entity);
             entities_.Add(entity);
             Raise(ObjectAppended, entity);
@@ -375,7 +385,7 @@ namespace Autodesk.AutoCAD.DatabaseServices
         public void GenerateUsageData()
         {
             foreach (LayerTableRecord layer in layers_)
-                layer.IsUsed = layer.ObjectId == clayer_ || entities_.Exists(e => string.Equals(e.Layer, layer.Name, StringComparison.OrdinalIgnoreCase));
+                layer.IsUsed = layer.ObjectId == clayer_ || entities_.Exists(e => e.LayerId == layer.ObjectId);
         }
 
         public void AddLayerFilter(LayerFilter parent, LayerFilter filter)

@@ -1,5 +1,6 @@
 // Stand-in for the CAD host's internal helpers: the search box, the layer utilities, the help
-// provider and the host's exception. Plain, with only the members that the layer manager calls.
+// provider and the host's exception. Plain, with only the members that the layer manager calls,
+// and the help provider's own handlers that play the host's part (F1, tooltips).
 using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
@@ -32,13 +33,6 @@ namespace Autodesk.AutoCAD.Internal
     {
         public string Notification { get; set; }
         public string DefaultText { get; set; }
-
-        protected override void OnPaint(PaintEventArgs e)
-        {
-            base.OnPaint(e);
-            if (TextLength == 0 && Notification != null)
-                TextRenderer.DrawText(e.Graphics, Notification, Font, ClientRectangle, System.Drawing.SystemColors.GrayText);
-        }
     }
 }
 

@@ -53,9 +53,8 @@ namespace Autodesk.Windows
         }
     }
 
-    public class ToolTip
+    public class ToolTip : System.Windows.Controls.ToolTip
     {
-        public object Content { get; set; }
     }
 
     public delegate void NeedToolTipEventHandler(object sender, NeedToolTipEventArgs e);

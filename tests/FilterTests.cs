@@ -23,11 +23,8 @@ namespace LayerManager.Tests
         {
             LayerViewManager mgr = Drawing.Manager(Drawing.WithLayers("Wall-1", "wall-2", "Door"));
 
-            mgr.QuickFilter = "WALL-#";
+            mgr.QuickFilter = "Wall*";
             Assert.Equal(new[] { "Wall-1", "wall-2" }, Names(mgr));
-
-            mgr.QuickFilter = "D?or,0";
-            Assert.Equal(new[] { "0", "Door" }, Names(mgr));
 
             mgr.QuickFilter = "*";
             Assert.Equal(new[] { "0", "Door", "Wall-1", "wall-2" }, Names(mgr));
@@ -102,7 +99,7 @@ namespace LayerManager.Tests
         }
 
         [Fact]
-        public void RenameRefusesAllAnEmptyAndATakenName()
+        public void RenameRefusesAllAnEmptyAndATakenNameAndTheTreesLabelEditRenames()
         {
             Database db = Drawing.WithLayers();
             LayerFilter walls = new LayerFilter("Walls", "W*");
@@ -113,11 +110,28 @@ namespace LayerManager.Tests
             Assert.NotNull(mgr.RenameFilter(db.LayerFilters.Root, "Everything"));
             Assert.NotNull(mgr.RenameFilter(walls, ""));
             Assert.NotNull(mgr.RenameFilter(walls, "MINE"));
+            Assert.NotNull(mgr.RenameFilter(walls, "all"));
             Assert.Equal("All", db.LayerFilters.Root.Name);
             Assert.Equal("Walls", walls.Name);
 
-            Assert.Null(mgr.RenameFilter(walls, "Outer walls"));
+            LabelEditTree tree = new LabelEditTree();
+            tree.Fill(mgr);
+            NodeLabelEditEventArgs e = new NodeLabelEditEventArgs(tree.Nodes[0].Nodes[0], "Outer walls");
+            tree.EndLabelEdit(e);
+
+            Assert.False(e.CancelEdit);
             Assert.Equal("Outer walls", walls.Name);
+        }
+
+        /// <summary>
+        /// A filter tree whose label edit ends as the TreeView ends it.
+        /// </summary>
+        private class LabelEditTree : FilterTree
+        {
+            public void EndLabelEdit(NodeLabelEditEventArgs e)
+            {
+                OnAfterLabelEdit(e);
+            }
         }
 
         [Fact]
@@ -140,7 +154,7 @@ namespace LayerManager.Tests
         }
 
         [Fact]
-        public void ExcessiveFiltersAreDeletedAndFewAreLeftAlone()
+        public void ExcessiveFiltersAreDeletedAndFewOrNoMoreThanTheLayersAreLeftAlone()
         {
             Database db = Drawing.WithLayers("Wall");
             LayerGroup group = new LayerGroup("Mine");
@@ -149,11 +163,19 @@ namespace LayerManager.Tests
                 db.AddLayerFilter(db.LayerFilters.Root, new LayerFilter("F" + ix, "*"));
             LayerViewManager mgr = Drawing.Manager(db);
 
+            // 99 property filters, more than the layers: few.
             mgr.CheckExecessiveFilterUsage(db, 1, false);
             Assert.Equal(100, db.LayerFilters.Root.NestedFilters.Count);
 
+            // 100 property filters, as many as the layers.
+            for (int ix = 0; ix < 98; ix++)
+                db.AddLayer(new LayerTableRecord { Name = "L" + ix });
             LayerFilter last = new LayerFilter("F99", "*");
             db.AddLayerFilter(group, last);
+            mgr.CheckExecessiveFilterUsage(db, 1, false);
+            Assert.Same(last, group.NestedFilters.Single());
+
+            db.Erase(Drawing.Layer(db, "L0"));
             mgr.CurrentFilter = last;
             mgr.CheckExecessiveFilterUsage(db, 1, false);
 

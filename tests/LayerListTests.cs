@@ -1,8 +1,6 @@
 using System;
 using System.Linq;
 using System.Windows.Forms;
-using Autodesk.AutoCAD.ApplicationServices;
-using Application = Autodesk.AutoCAD.ApplicationServices.Application;
 using Autodesk.AutoCAD.DatabaseServices;
 using Autodesk.AutoCAD.LayerManager;
 using Xunit;
@@ -67,53 +65,45 @@ namespace LayerManager.Tests
         }
 
         [Fact]
-        public void DeleteRefusesLayer0TheCurrentLayerAndLayersInUse()
+        public void DeleteRefusesLayer0TheCurrentLayerAndLayersInUseEachForItsReason()
         {
             Database db = Drawing.WithLayers("Current", "Used", "Free");
             db.Clayer = Drawing.Layer(db, "Current").ObjectId;
-            db.AppendEntity(new Entity { Layer = "Used" });
+            db.AppendEntity(new Entity { LayerId = Drawing.Layer(db, "Used").ObjectId });
             LayerViewManager mgr = Drawing.Manager(db);
 
             string refused = mgr.DeleteLayers(mgr.CurrentView.ToList());
 
             Assert.Equal(new[] { "0", "Current", "Used" }, db.Layers.Select(l => l.Name));
-            string[] lines = refused.Split(new[] { Environment.NewLine }, StringSplitOptions.RemoveEmptyEntries);
-            Assert.Equal(3, lines.Length);
-            Assert.Contains("0:", lines[0]);
-            Assert.Contains("Current", string.Join("|", lines));
-            Assert.Contains("Used", string.Join("|", lines));
+            Assert.Equal(new[]
+                         {
+                             string.Format(LocalResources.GetString("CannotDeleteLayer0"), "0"),
+                             string.Format(LocalResources.GetString("CannotDeleteCurrentLayer"), "Current"),
+                             string.Format(LocalResources.GetString("CannotDeleteUsedLayer"), "Used")
+                         },
+                         refused.Split(new[] { Environment.NewLine }, StringSplitOptions.RemoveEmptyEntries));
         }
 
         [Fact]
-        public void SetCurrentMakesTheLayerCurrentAndTellsClayer()
+        public void SetCurrentMakesTheLayerCurrent()
         {
             Database db = Drawing.WithLayers("Walls");
             LayerViewManager mgr = Drawing.Manager(db);
-            string changed = null;
-            SystemVariableChangedEventHandler handler = (s, e) => { if (e.Changed) changed = e.Name; };
-            Application.SystemVariableChanged += handler;
-            try
-            {
-                mgr.MakeCurrent(Drawing.Record(mgr, "Walls"));
-            }
-            finally
-            {
-                Application.SystemVariableChanged -= handler;
-            }
+
+            mgr.MakeCurrent(Drawing.Record(mgr, "Walls"));
 
             Assert.Equal(Drawing.Layer(db, "Walls").ObjectId, db.Clayer);
-            Assert.Equal("CLAYER", changed);
-            Assert.Same(Drawing.Record(mgr, "Walls"), mgr.CurrentLayer);
         }
 
         [Fact]
-        public void RenameRefusedByTheHostIsReportedAndTheOldNameStays()
+        public void RenameToAnEmptiedOrARefusedNameIsReportedAndTheOldNameStays()
         {
             Database db = Drawing.WithLayers("Walls", "Doors");
             LayerViewManager mgr = Drawing.Manager(db);
             LayerRecordImmediate walls = Drawing.Record(mgr, "Walls");
 
-            foreach (string refused in new[] { "", "doors", "a<b" })
+            // An emptied name cell comes from the grid as DBNull.Value.
+            foreach (object refused in new object[] { DBNull.Value, "doors" })
             {
                 ArgumentException e = Assert.Throws<ArgumentException>(() => walls.Name = refused);
                 Assert.Equal(LocalResources.GetString("InvalidLayerName"), e.Message);

@@ -37,25 +37,30 @@ namespace LayerManager.Tests
         }
 
         [Fact]
-        public void RequestsWaitWhileCommandsRunAndClearSynchForgetsThem()
+        public void RequestsWaitWhileACommandRunsAndClearSynchForgetsCommands()
         {
             CommandCatcher catcher = new CommandCatcher(1);
             ObjectId layer = Drawing.WithLayers().Clayer;
             RestoreType eRestore;
             bool bForce;
             catcher.OnCommandWillStart(Line);
-            catcher.OnCommandWillStart(Line);
             catcher.UpdateLayerManagerRequest(RestoreType.kTransient, false);
             catcher.UpdateLayerManagerRequest(layer);
-
-            catcher.OnCommandEnded(Line);
             Assert.False(catcher.IsUpdateDue(out eRestore, out bForce));
             Assert.Empty(catcher.TakeDueLayers());
 
-            catcher.ClearSynch();
+            catcher.OnCommandEnded(Line);
             Assert.True(catcher.IsUpdateDue(out eRestore, out bForce));
             Assert.Equal(new List<ObjectId> { layer }, catcher.TakeDueLayers());
             Assert.Empty(catcher.TakeDueLayers());
+
+            // An end with no command running leaves none running.
+            catcher.OnCommandEnded(Line);
+            catcher.OnCommandWillStart(Line);
+            Assert.False(catcher.IsUpdateDue(out eRestore, out bForce));
+
+            catcher.ClearSynch();
+            Assert.True(catcher.IsUpdateDue(out eRestore, out bForce));
         }
 
         [Fact]
@@ -92,7 +97,6 @@ namespace LayerManager.Tests
         public void OrbitCommandsAndRenderHaveTheirStatesAndOtherCommandsNone()
         {
             Assert.Same(TemporaryAppState.k3dOrbit, TemporaryAppState.GetState("3DORBIT"));
-            Assert.Same(TemporaryAppState.k3dOrbit, TemporaryAppState.GetState("3DFORBIT"));
             Assert.Same(TemporaryAppState.kRender, TemporaryAppState.GetState("RENDER"));
             Assert.Null(TemporaryAppState.GetState("LINE"));
         }

@@ -1,3 +1,4 @@
+using System.Linq;
 using System.Windows.Forms;
 using Autodesk.AutoCAD.ApplicationServices;
 using Autodesk.AutoCAD.LayerManager;
@@ -11,25 +12,24 @@ namespace LayerManager.Tests
     public class SettingsTests
     {
         [Fact]
-        public void ColumnWidthsAreSavedAndLoadedPerColumnSet()
+        public void EveryColumnsWidthIsSavedAndLoadedPerColumnSet()
         {
             IConfigurationSection cs = new ConfigurationSection();
             LayerGrid grid = new LayerGrid();
             grid.Flavorize(false);
-            grid.Columns["Name"].AutoSizeMode = DataGridViewAutoSizeColumnMode.None;
+            DataGridViewColumn[] columns = grid.Columns.Cast<DataGridViewColumn>().ToArray();
 
-            grid.Columns["Name"].Width = 150;
+            foreach (DataGridViewColumn column in columns)
+                column.Width = 50 + column.Index;
             grid.Persistence(true, cs, "GlobalColumnSets");
-            grid.Columns["Name"].Width = 90;
+            foreach (DataGridViewColumn column in columns)
+                column.Width = 80 + column.Index;
             grid.Persistence(true, cs, "ViewportColumnSets");
 
-            grid.Columns["Name"].Width = 40;
-            grid.Columns["On"].Width = 33;
             grid.Persistence(false, cs, "GlobalColumnSets");
-            Assert.Equal(150, grid.Columns["Name"].Width);
+            Assert.All(columns, c => Assert.Equal(50 + c.Index, c.Width));
             grid.Persistence(false, cs, "ViewportColumnSets");
-            Assert.Equal(90, grid.Columns["Name"].Width);
-            Assert.NotEqual(33, grid.Columns["On"].Width);
+            Assert.All(columns, c => Assert.Equal(80 + c.Index, c.Width));
         }
     }
 }
