@@ -32,11 +32,15 @@ namespace Autodesk.AutoCAD.LayerManager
   
   
   /// <summary>
-  /// The HelpRequested handler stays attached; a removed control still raises help but is ignored
-  /// by the map check.
+  /// Detaches the HelpRequested handler that Add attached, so adding the control again attaches
+  /// one handler only.
   /// </summary>
   internal void Remove(Object comp)
   {
+   if (comp is Control)
+    ((Control)comp).HelpRequested -= new HelpEventHandler(ctrl_HelpRequested);
+   else if (comp is ToolBarButton)
+    ((ToolBarButton)comp).HelpRequested -= new HelpEventHandler(ctrl_HelpRequested);
    controlHelpMap_.Remove(comp);
   }
 

@@ -105,7 +105,7 @@ namespace Autodesk.AutoCAD.LayerManager
       publisher.EndPublish -= new EndPublishEventHandler(EndPublish);
       publisher.CancelledOrFailedPublishing -= new CancelledOrFailedPublishingEventHandler(EndPublish);
 
-      // Document collection events and the editor reactors are not detached here.
+      // Document collection events and the editor reactors are detached in Dispose.
       if (null != prm_)
       {
         prm_.BeginPlot -= new BeginPlotEventHandler(BeginPlot);
@@ -129,6 +129,15 @@ namespace Autodesk.AutoCAD.LayerManager
           mPublisher_.CancelledOrFailedPublishing -= new CancelledOrFailedPublishingEventHandler(EndPublish);
           mPublisher_ = null;
         }
+
+        // The document collection and the tracked document stop calling into the control.
+        Autodesk.AutoCAD.ApplicationServices.Application.DocumentManager.DocumentActivated -=
+          new DocumentCollectionEventHandler(this.DocumentActivated);
+        Autodesk.AutoCAD.ApplicationServices.Application.DocumentManager.DocumentToBeDestroyed -=
+          new DocumentCollectionEventHandler(this.DocumentToBeDestroyed);
+        Autodesk.AutoCAD.ApplicationServices.Application.DocumentManager.DocumentCreated -=
+          new DocumentCollectionEventHandler(this.DocumentCreated);
+        this.removeEditorReactors(EdReactorActiveDoc_);
 
         if (null != dlgSettings_)
         {

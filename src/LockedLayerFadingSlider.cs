@@ -219,7 +219,10 @@ namespace Autodesk.AutoCAD.LayerManager
             // The variable is a short; it is unboxed as short, then widened.
             CurrentValue = (short)Application.GetSystemVariable("LAYLOCKFADECTL");
             // The sign of the stored value sets the toggle. Setting it fires
-            // OnNegativeValueChanged, which keeps the sign.
+            // OnNegativeValueChanged, which keeps the sign, only on a change; an unchanged sign
+            // runs it here, so the toggle button and the lower bound follow the value.
+            if (IsNotNegative == (CurrentValue >= 0))
+                OnNegativeValueChanged();
             IsNotNegative = (CurrentValue >= 0) ? true : false;
         }
 
@@ -274,10 +277,9 @@ namespace Autodesk.AutoCAD.LayerManager
             {
                 if (double.TryParse(strFrom, NumberStyles.Any, null, out dTo))
                 {
-                    // MIN_VAULE / 10 is integer division: -9 when the minimum is -90, 0 when it is
-                    // 0. With the -9 floor, "-5" becomes -500; that is outside the range, so
-                    // coercion later keeps the old value.
-                    if ((dTo <= 0.9) && (dTo >= MIN_VAULE / 10))
+                    // The fraction's floor is -0.9 when the minimum is -90, 0 when it is 0; a
+                    // whole number such as "-5" is taken as it is.
+                    if ((dTo <= 0.9) && (dTo >= MIN_VAULE / 100.0))
                     {
                         //in case 0~.9, 
                         dTo *= 100;
@@ -367,9 +369,9 @@ namespace Autodesk.AutoCAD.LayerManager
         
         void Application_Idle(object sender, EventArgs e)
         {
-            // Typed text has no sign, so a positive input while the toggle is off falls outside no
-            // bound but leaves the sign as typed; coercion still applies.
-            CurrentValue = nCashVal_;
+            // Typed text has no sign: the toggle gives it, so a positive input while the toggle is
+            // off is stored negative; coercion still applies.
+            CurrentValue = IsNotNegative ? nCashVal_ : -1 * Math.Abs(nCashVal_);
             int val = (CurrentValue > 0) ? CurrentValue : -1 * CurrentValue;
             StrCurrentValue = string.Format("{0}{1}", val, "%");
             // Removing with a new delegate works because delegates for the same method and target

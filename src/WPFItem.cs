@@ -28,7 +28,7 @@ namespace Autodesk.AutoCAD.LayerManager
 
         [DllImport("user32.dll",
         CharSet = CharSet.Auto, CallingConvention = CallingConvention.Winapi)]
-        protected static extern bool DestroyWindow(IntPtr hwnd);
+        protected internal static extern bool DestroyWindow(IntPtr hwnd);
         #endregion
 
         #region Internal Methods
@@ -53,6 +53,15 @@ namespace Autodesk.AutoCAD.LayerManager
 
     internal class WPFHwndHost : System.Windows.Interop.HwndHost
     {
+        #region External Functions
+        private const int WS_CHILD = 0x40000000;
+
+        [DllImport("user32.dll",
+        CharSet = CharSet.Auto, CallingConvention = CallingConvention.Winapi)]
+        private static extern IntPtr CreateWindowEx(int exStyle, string className, string windowName, int style,
+            int x, int y, int width, int height, IntPtr hwndParent, IntPtr menu, IntPtr instance, IntPtr param);
+        #endregion
+
         #region Internal Methods
         internal WPFHwndHost()
         { }
@@ -77,10 +86,11 @@ namespace Autodesk.AutoCAD.LayerManager
                 item = TemplatedParent as WPFHwndItem;
             }
 
-            // An empty HandleRef means nothing is hosted when the template is not bound to a
-            // WPFHwndItem.
+            // The host refuses a zero handle, so when the template is not bound to a WPFHwndItem
+            // an empty child window of its own is hosted: nothing shows.
             if (item == null)
-                return new HandleRef();
+                return new HandleRef(this, CreateWindowEx(0, "STATIC", null, WS_CHILD, 0, 0, 0, 0,
+                                                          hwndParent.Handle, IntPtr.Zero, IntPtr.Zero, IntPtr.Zero));
 
             HandleRef res = item.BuildWindowCore(hwndParent);
 
@@ -91,10 +101,13 @@ namespace Autodesk.AutoCAD.LayerManager
         }
 
         /// <summary>
-        /// Left empty: the hosted window is not destroyed here when the host goes away.
+        /// Only the empty window that the host made itself (its HandleRef wraps the host) is
+        /// destroyed here; a hosted item's window belongs to whoever created it.
         /// </summary>
         protected override void DestroyWindowCore(HandleRef hwnd)
         {
+            if (hwnd.Wrapper == this)
+                WPFHwndItem.DestroyWindow(hwnd.Handle);
         }
         #endregion
     }
