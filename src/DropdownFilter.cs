@@ -47,11 +47,11 @@ namespace Autodesk.AutoCAD.LayerManager
             IsExpandedProperty = DependencyProperty.Register("IsExpanded",
                                                              typeof(System.Boolean),
                                                              typeof(DropdownFilter),
-                                                             new FrameworkPropertyMetadata((bool)false, FrameworkPropertyMetadataOptions.AffectsMeasure |
-                                                                                                        FrameworkPropertyMetadataOptions.AffectsArrange |
-                                                                                                        FrameworkPropertyMetadataOptions.AffectsParentMeasure |
-                                                                                                        FrameworkPropertyMetadataOptions.AffectsParentArrange |
-                                                                                                        FrameworkPropertyMetadataOptions.Inherits));
+                                                             new FrameworkPropertyMetadata(false, FrameworkPropertyMetadataOptions.AffectsMeasure |
+                                                                                                  FrameworkPropertyMetadataOptions.AffectsArrange |
+                                                                                                  FrameworkPropertyMetadataOptions.AffectsParentMeasure |
+                                                                                                  FrameworkPropertyMetadataOptions.AffectsParentArrange |
+                                                                                                  FrameworkPropertyMetadataOptions.Inherits));
         }
 
         public override void OnApplyTemplate()

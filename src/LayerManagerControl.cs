@@ -522,7 +522,6 @@ namespace Autodesk.AutoCAD.LayerManager
 			}
 		}
 
-
 		/// <summary>
 		/// Runs what the catcher has due: a full refresh, or else the rows of single layers.
 		/// </summary>
