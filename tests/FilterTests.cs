@@ -8,8 +8,8 @@ using Xunit;
 namespace LayerManager.Tests
 {
     /// <summary>
-    /// Jobs 7, 8 and 12: the quick filter, the filter tree with its filters and groups, the invert
-    /// box, and excessive filters.
+    /// The quick filter, the filter tree with its filters and groups, the invert box, and excessive
+    /// filters.
     /// </summary>
     public class FilterTests
     {

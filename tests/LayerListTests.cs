@@ -8,7 +8,7 @@ using Xunit;
 namespace LayerManager.Tests
 {
     /// <summary>
-    /// Jobs 2-6: the layer list and the ribbon's layer buttons, through the data side.
+    /// The layer list and the ribbon's layer buttons, through the data side.
     /// </summary>
     public class LayerListTests
     {

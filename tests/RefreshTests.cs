@@ -8,7 +8,7 @@ using RestoreType = Autodesk.AutoCAD.LayerManager.LayerManagerControl.RestoreTyp
 namespace LayerManager.Tests
 {
     /// <summary>
-    /// Jobs 9 and 10: what the reactors hand the catcher, and when it becomes due.
+    /// What the reactors hand the catcher, and when it becomes due.
     /// </summary>
     public class RefreshTests
     {

@@ -7,7 +7,7 @@ using Xunit;
 namespace LayerManager.Tests
 {
     /// <summary>
-    /// Job 16: the grid's column widths, kept apart for model and paper space.
+    /// The grid's column widths, kept apart for model and paper space.
     /// </summary>
     public class SettingsTests
     {
